@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace GO.Battle
+{
+    public class VehicleTrails : OptimizedTrailRenderer 
+    {
+        /// <summary>
+        /// Appears when the trails option is off or the component starts disabled; it removes the
+        /// whole GameObject, not just this component.
+        /// </summary>
+        public VehicleTrails () {}
+
+        void Awake ()
+        {
+            if (!Settings.vehicleTrails || !enabled) {
+                Destroy(gameObject);
+                return;
+            }
+            transform.rotation = Quaternion.Euler (0.0f, 0.0f, 90.0f);
+        }
+    }
+}

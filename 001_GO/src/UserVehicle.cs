@@ -1,0 +1,6 @@
+public class UserVehicle
+{
+	public UserVehicle ()
+	{
+	}
+}
