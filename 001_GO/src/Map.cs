@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 public class Map {
 	/// <summary>
@@ -41,6 +42,6 @@ public class Map {
 	}
 	
 	public static Map[] find_multiplayer () {
-		return null;
+		return maps.Values.Where(m => m.Players > 1).ToArray();
 	}
 }

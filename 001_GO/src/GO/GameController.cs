@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace GO 
 {
-	public class GameController : MonoBehaviour 
+	public class GameController : UnityEngine.MonoBehaviour 
 	{
 		void Awake()
 		{

@@ -1,0 +1,7 @@
+namespace GO.Battle
+{
+	public interface IDamageable
+	{
+		void OnHitByBullet(BulletHit b);
+	}
+}

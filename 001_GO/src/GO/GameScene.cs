@@ -1,0 +1,10 @@
+namespace GO
+{
+	public enum GameScene
+	{
+		Login,
+		Lobby,
+		LocalGame,
+		NetworkGame
+	}
+}

@@ -1,0 +1,7 @@
+namespace GO
+{
+	public enum UIElementLevel
+	{
+		Alert
+	}
+}

@@ -1,0 +1,9 @@
+namespace milaFen
+{
+    public enum ResponseStatus
+    {
+        Success,
+        Negative,
+        Error
+    }
+}
