@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
@@ -41,15 +42,15 @@ namespace GO.Tests
 		public static void Until(Func<bool> condition, float seconds = 5)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
+			for (int frame = 0; !condition(); frame++)
 			{
-				Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out; screen:\n" + Screen);
+				Assert.True(frame * 0.02f < seconds || clock.Elapsed.TotalSeconds < 5, "timed out; screen:\n" + Screen);
 				Engine.Step(0.02f);
-				Thread.Sleep(2);
+				if (frame % 5 == 0) Thread.Sleep(1);
 			}
 		}
 
-		public static void UntilShown(string text) { Until(() => Screen.Contains(text)); }
+		public static void UntilShown(string text, float seconds = 5) { Until(() => Screen.Contains(text), seconds); }
 
 		public static void LogIn(string name)
 		{
@@ -58,5 +59,32 @@ namespace GO.Tests
 			Do("click BACK", "type 1 " + name, "type 2 pw", "click LOGIN");
 			UntilShown("[PLAY AGAINST AI]");
 		}
+	}
+}
+
+namespace GO.Tests
+{
+	/// <summary>A tutorial battle started from the main menu, and what a player does in it.</summary>
+	static class Battle
+	{
+		public static void Start(int tutorial)
+		{
+			DataStore.Vehicles = new VehicleMeta[3];
+			Game.Start();
+			User.Login("player");
+			AppManager.LoadLobby();
+			Game.Until(() => DataStore.GetVehicle(VehiclePrefab.TerraHulk) != null);
+			Game.Do("click PLAY AGAINST AI", "click TUTORIAL " + tutorial);
+			Game.UntilShown("onScreenText: GO");
+		}
+
+		public static string At(Vector3 p) { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}", p.x, p.z); }
+		public static void Click(int button, Vector3 p) { Game.Do("mouse " + button + " " + At(p)); }
+		public static void Click(int button, Component c) { Click(button, c.transform.position); }
+
+		public static Nap[] Markers(string tag) { return System.Array.FindAll(UnityEngine.Object.FindObjectsOfType(typeof(Nap)), o => ((Nap)o).tag == tag).Cast<Nap>().ToArray(); }
+		public static LifeBar Life(Vehicle v) { return v.GetComponentsInChildren<LifeBar>()[0]; }
+		public static bool Damaged(Vehicle v) { return Life(v).currentHP < v.Param.HP; }
+		public static string Message { get { return GameObject.Find("onScreenText").GetComponent<GUIText>().text; } }
 	}
 }

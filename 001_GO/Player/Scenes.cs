@@ -16,6 +16,8 @@ public static partial class Scenes
 		Engine.AddScene("Login", Login);
 		Engine.AddScene("Lobby", Lobby);
 		Engine.AddScene("Master", () => new GameObject("GameController").AddComponent<GameController>());
+		RegisterBattles();
+		RegisterAssets();
 	}
 
 	static void Login()

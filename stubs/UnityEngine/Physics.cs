@@ -7,6 +7,9 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
+	[Flags]
+	public enum RigidbodyConstraints { None = 0, FreezePositionY = 4 }
+
 	public struct RaycastHit
 	{
 		public Vector3 point;
@@ -86,6 +89,7 @@ namespace UnityEngine
 		public float drag;
 		public bool useGravity = true;
 		public bool isKinematic;
+		public RigidbodyConstraints constraints;
 
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void MoveRotation(Quaternion rot) { transform.rotation = Engine.Normalize(rot); }
@@ -118,6 +122,7 @@ namespace UnityEngine
 			if (isKinematic) return;
 			if (useGravity) velocity += new Vector3(0, -9.81f, 0) * dt;
 			velocity = velocity * Mathf.Clamp01(1 - drag * dt);
+			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
 			transform.position += velocity * dt;
 		}
 	}

@@ -40,7 +40,7 @@ namespace UnityEngine
 						break;
 					case "key": GUI.key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]); break;
 					case "mouse": Input.Click(int.Parse(w[1]), ScreenPoint(F(w[2]), F(w[3]))); break;
-					case "axis": Input.Hold(w[1], F(w[2]), F(w[3])); break;
+					case "axis": Input.Hold(string.Join(" ", w, 1, w.Length - 3), F(w[w.Length - 2]), F(w[w.Length - 1])); break;
 					case "tap":
 					case "press":
 						Vector2 p = ScreenPoint(F(w[1]), F(w[2]));

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// The battle scenes: the two tutorials, the network battle and its map.
+/// </summary>
+public static partial class Scenes
+{
+	static void Battle(bool network)
+	{
+		GameObject game = new GameObject("Game");
+		if (network) {
+			Add<uLink.NetworkView>(game);
+			Add<NGConstractor>(game);
+		}
+		Add<Coordinator>(game);
+		Add<AudioSource>(game);
+
+		GameObject cam = Child(null, "Main Camera", typeof(Camera), typeof(Animation));
+		cam.tag = "MainCamera";
+		CameraControl control = Add<CameraControl>(cam);
+		control.player1_CamPosition = -20;
+		control.player2_CamRotation = 180;
+		control.player2_CamPosition = 20;
+
+		Child(null, "onScreenText", typeof(GUIText), typeof(onScreenText));
+		Child(null, "onScreenFPS", typeof(GUIText), typeof(onScreenFPS));
+		Child(null, "UI", typeof(InBattleUI), typeof(onScreenDebug), typeof(Fade));
+	}
+
+	static void Ground()
+	{
+		BoxCollider ground = Add<BoxCollider>(Child(null, "Ground"));
+		ground.size = new Vector3(400, 1, 400);
+		ground.center = new Vector3(0, -0.5f, 0);
+		ground.tag = "ground";
+		ground.gameObject.layer = 9;
+	}
+
+	/// <summary>Start points in rows across the map: player 1 in the south facing north, player 2 opposite.</summary>
+	static void Location(int perPlayer)
+	{
+		GameObject location = Child(null, "Location", typeof(Location));
+		for (int p = 1; p <= 2; p++) {
+			Transform player = Child(location.transform, "Player" + p).transform;
+			for (int i = 0; i < perPlayer; i++) {
+				Transform point = Child(player, "start" + i).transform;
+				point.position = new Vector3(-40 + 20 * i, 0, p == 1 ? -60 : 60);
+				point.rotation = Quaternion.Euler(0, p == 1 ? 0 : 180, 0);
+			}
+		}
+	}
+
+	static void Tutorial(VehiclePrefab[] player, VehiclePrefab[] opponents)
+	{
+		Battle(false);
+		GameObject.Find("Game").AddComponent<LGConstractor>().PlayerVehicles = player;
+		Location(player.Length);
+		Ground();
+		Transform folder = new GameObject("Opponents").transform;
+		for (int i = 0; i < opponents.Length; i++) {
+			GameObject v = Object.Instantiate(Resources.Load("Vehicles/" + opponents[i]), new Vector3(-30 + 30 * i, 0, 70), Quaternion.Euler(0, 180, 0)) as GameObject;
+			v.transform.parent = folder;
+			v.AddComponent<AI_DumpAttacker>().ammunition = (AmmoPrefab) opponents[i];
+		}
+	}
+
+	static void RegisterBattles()
+	{
+		Engine.AddScene("B1", () => Tutorial(new[] { VehiclePrefab.AssaultTank, VehiclePrefab.LandRaider }, new[] { VehiclePrefab.LandRaider, VehiclePrefab.LandRaider }));
+		Engine.AddScene("B2", () => Tutorial(new[] { VehiclePrefab.TerraHulk, VehiclePrefab.AssaultTank }, new[] { VehiclePrefab.AssaultTank, VehiclePrefab.TerraHulk }));
+		Engine.AddScene("NetworkGame", () => Battle(true));
+		Engine.AddScene("Area27", () => {
+			Location(5);
+			Ground();
+		});
+	}
+}
