@@ -11,7 +11,7 @@ namespace GO.Tests
 		{
 			DataStore.Vehicles = new VehicleMeta[3];
 			Game.Start();
-			Game.LogIn("erin");
+			Game.LogIn(Servers.Name("erin"));
 			Game.Until(() => DataStore.GetVehicle(VehiclePrefab.TerraHulk) != null);
 
 			VehicleMeta hulk = DataStore.GetVehicle(VehiclePrefab.TerraHulk);

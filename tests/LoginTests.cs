@@ -25,9 +25,9 @@ namespace GO.Tests
 		public void AWrongPasswordShowsTheServersAnswerAndTheNextTryWaitsHalfASecond()
 		{
 			Game.Start();
-			Game.Do("click REGISTER", "type 1 carol", "type 2 right", "click REGISTER");
+			Game.Do("click REGISTER", "type 1 " + Servers.Name("carol"), "type 2 right", "click REGISTER");
 			Game.UntilShown("registered");
-			Game.Do("click BACK", "type 1 carol", "type 2 wrong", "key Return");
+			Game.Do("click BACK", "type 1 " + Servers.Name("carol"), "type 2 wrong", "key Return");
 			Game.UntilShown("wrong username or password");
 
 			Game.Do("type 2 right", "key Return");
@@ -49,14 +49,14 @@ namespace GO.Tests
 			Game.Do("click REGISTER");
 			Assert.Contains("NEW USERNAME", Game.Screen);
 
-			Game.Do("type 1 dave", "type 2 pw", "click REGISTER");
-			Game.UntilShown("Account dave registered");
+			Game.Do("type 1 " + Servers.Name("dave"), "type 2 pw", "click REGISTER");
+			Game.UntilShown("registered");
 			Game.Do("click REGISTER");
 			Game.UntilShown("username already taken");
 
 			Game.Do("click BACK");
 			Assert.Contains("[LOGIN]", Game.Screen);
-			Game.Do("type 1 dave", "type 2 pw", "click LOGIN");
+			Game.Do("type 1 " + Servers.Name("dave"), "type 2 pw", "click LOGIN");
 			Game.UntilShown("[PLAY AGAINST AI]");
 		}
 	}

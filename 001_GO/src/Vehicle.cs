@@ -195,6 +195,8 @@ public class Vehicle : uLink.MonoBehaviour  {
     void firstNapDestroy() 
     {
         if (IsMine) {
+            if (!Constractor.LocalGame)
+                NetView.RPC("fnDel", uLink.RPCMode.Others, resizeAxis(((Nap)naps[0]).myPosition.x), resizeAxis(((Nap)naps[0]).myPosition.z));
             ((Nap)naps[0]).destroy ();
             naps.RemoveAt(0);
             if (OnNapDelete != null)

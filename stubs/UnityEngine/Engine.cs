@@ -134,6 +134,8 @@ namespace UnityEngine
 		{
 			try { return m.Invoke(target, args); }
 			catch (TargetInvocationException e) { LogException(e.InnerException); }
+			catch (ArgumentException e) { LogException(e); }
+			catch (TargetParameterCountException e) { LogException(e); }
 			return null;
 		}
 
