@@ -39,6 +39,7 @@ namespace UnityEngine
 				request.Method = "POST";
 				request.ContentType = "application/x-www-form-urlencoded";
 				request.Timeout = 10000;
+				request.Proxy = null;
 				byte[] data = Encoding.UTF8.GetBytes(body);
 				using (Stream s = request.GetRequestStream()) s.Write(data, 0, data.Length);
 				using (WebResponse response = request.GetResponse())
