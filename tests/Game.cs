@@ -50,6 +50,20 @@ namespace GO.Tests
 			}
 		}
 
+		/// <summary>Runs frames in real time until the condition holds, for games that talk to another.</summary>
+		public static void Live(Func<bool> condition, float seconds = 20)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out; screen:\n" + Screen);
+				Engine.Step(0.02f);
+				Thread.Sleep(20);
+			}
+		}
+
+		public static void LiveShown(string text, float seconds = 20) { Live(() => Screen.Contains(text), seconds); }
+
 		public static void UntilShown(string text, float seconds = 5) { Until(() => Screen.Contains(text), seconds); }
 
 		public static void LogIn(string name)

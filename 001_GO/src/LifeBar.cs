@@ -9,12 +9,12 @@ public class LifeBar : MonoBehaviour
 	private int maxHP;
 	private Vehicle vehicle;
 	
+	/// <summary>
+	/// HP is set before the first Start, since a network view may send it at once.
+	/// </summary>
 	void Awake() {
 		vehicle = transform.parent.GetComponent<Vehicle>();
-	}
-	
-	void Start() {
-		maxHP = vehicle.Param.HP;
+		maxHP = DataStore.GetVehicle(vehicle.prefab).HP;
 		currentHP = maxHP;
 	}
 	

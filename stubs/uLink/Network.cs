@@ -101,8 +101,9 @@ namespace uLink
 			{
 				TcpClient c = new TcpClient();
 				try { c.Connect(ip, port); }
-				catch (Exception)
+				catch (Exception e)
 				{
+					Debug.Log("uLink: cannot connect to " + ip + ":" + port + ": " + e.Message);
 					c.Close();
 					Post(p, 0, () => Lost(p));
 					return;
