@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GO.Tests
 {
-	public class BattleTests
+	public class BattleTests : GameTest
 	{
 		[Fact]
 		public void SelectedTankDrivesThroughWaypointsThatCanBeRemoved()

@@ -9,6 +9,12 @@ using Xunit;
 
 namespace GO.Tests
 {
+	/// <summary>Fails a test whose game scripts threw, as the engine logs and goes on.</summary>
+	public abstract class GameTest : IDisposable
+	{
+		public void Dispose() { Assert.Empty(Engine.Errors); }
+	}
+
 	/// <summary>Starts the game as the player does, and drives it with the run loop's commands.</summary>
 	static class Game
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GO.Tests
 {
-	public class LobbyTests
+	public class LobbyTests : GameTest
 	{
 		[Fact]
 		public void TheLobbyFillsTheDataStoreFromTheServer()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GO.Tests
 {
-	public class LoginTests
+	public class LoginTests : GameTest
 	{
 		[Fact]
 		public void ValidatesTheFieldsAndCutsWhatIsTyped()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GO.Tests
 {
-	public class NetworkTests
+	public class NetworkTests : GameTest
 	{
 		/// <summary>Lists a game with the master server for as long as the returned connection stays open.</summary>
 		static TcpClient Listing(string name, int port, int players)
