@@ -58,24 +58,26 @@ namespace GO.Tests
 		}
 
 		[Fact]
-		public void MachineGunAndTankGunHitAndADeadTankBurns()
+		public void MachineGunAndTankGunWinTheFirstTutorialAndAWreckBurns()
 		{
 			Battle.Start(1);
 			Vehicle tank = Coordinator.vehicle[0], raider = Coordinator.vehicle[1];
-			Battle.Click(0, raider);
-			Battle.Click(1, Coordinator.opponents[0]);
+			Vehicle enemyRaider = Coordinator.opponents[0], enemyTank = Coordinator.opponents[1];
 			Battle.Click(0, tank);
-			Battle.Click(1, Coordinator.opponents[1]);
+			Battle.Click(1, enemyTank);
+			Battle.Click(0, raider);
+			Battle.Click(1, enemyRaider);
+			Game.Until(() => !enemyRaider.alive, 20);
+			Assert.True(Battle.Damaged(enemyTank));
+			Battle.Click(0, raider);
+			Battle.Click(1, enemyTank);
 
-			Game.Until(() => Battle.Damaged(Coordinator.opponents[0]) && Battle.Damaged(Coordinator.opponents[1]), 30);
-			Game.UntilShown("[RETURN TO MAIN MENU]");
-			Assert.Matches(new Regex("^(You WIN with [12] vehicles left|You Lost|Draw)$"), Battle.Message);
-
-			Vehicle wreck = System.Array.Find(Coordinator.vehicle, v => !v.alive) ?? System.Array.Find(Coordinator.opponents, v => !v.alive);
-			Assert.Equal("Untagged", wreck.tag);
-			Assert.Equal(0, Battle.Life(wreck).currentHP);
-			Assert.False(wreck.collider.enabled);
-			ParticleEmitter fire = wreck.transform.Find("Fire(Clone)").GetComponent<ParticleEmitter>();
+			Game.UntilShown("[RETURN TO MAIN MENU]", 20);
+			Assert.Equal("You WIN with 1 vehicles left", Battle.Message);
+			Assert.Equal("Untagged", enemyRaider.tag);
+			Assert.Equal(0, Battle.Life(enemyRaider).currentHP);
+			Assert.False(enemyRaider.collider.enabled);
+			ParticleEmitter fire = enemyRaider.transform.Find("Fire(Clone)").GetComponent<ParticleEmitter>();
 			Engine.Step(36);
 			Assert.Equal(1, fire.maxEmission);
 			Engine.Step(25);

@@ -66,7 +66,7 @@ public static partial class Scenes
 
 	static void RegisterBattles()
 	{
-		Engine.AddScene("B1", () => Tutorial(new[] { VehiclePrefab.AssaultTank, VehiclePrefab.LandRaider }, new[] { VehiclePrefab.LandRaider, VehiclePrefab.LandRaider }));
+		Engine.AddScene("B1", () => Tutorial(new[] { VehiclePrefab.AssaultTank, VehiclePrefab.LandRaider }, new[] { VehiclePrefab.LandRaider, VehiclePrefab.AssaultTank }));
 		Engine.AddScene("B2", () => Tutorial(new[] { VehiclePrefab.TerraHulk, VehiclePrefab.AssaultTank }, new[] { VehiclePrefab.AssaultTank, VehiclePrefab.TerraHulk }));
 		Engine.AddScene("NetworkGame", () => Battle(true));
 		Engine.AddScene("Area27", () => {
