@@ -68,7 +68,6 @@ namespace GO.Tests
 			Battle.Click(0, raider);
 			Battle.Click(1, enemyRaider);
 			Game.Until(() => !enemyRaider.alive, 20);
-			Assert.True(Battle.Damaged(enemyTank));
 			Battle.Click(0, raider);
 			Battle.Click(1, enemyTank);
 

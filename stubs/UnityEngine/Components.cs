@@ -59,7 +59,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 
 		internal Material Clone()
 		{

@@ -382,7 +382,6 @@ namespace UnityEngine
 			frameCount++;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += dt;
 			Input.BeginFrame();
 			StartPending();
 			if (FrameStarted != null) FrameStarted();
@@ -428,6 +427,7 @@ namespace UnityEngine
 			levelLoads.Clear();
 			Errors.Clear();
 			QuitRequested = false;
+			Time.time = 0;
 			Input.Clear();
 			GUI.Clear();
 		}
@@ -442,7 +442,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		internal static float unscaledTime;
 		public static float timeScale = 1;
 		public static float fixedDeltaTime = 0.02f;
 	}
@@ -450,7 +449,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine("ERROR: " + message); }
 	}
 

@@ -180,7 +180,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string method) { return Engine.StartCoroutine(this, (IEnumerator)Engine.Method(GetType(), method).Invoke(this, null), method); }
 		public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -248,7 +247,6 @@ namespace UnityEngine
 		public void Rotate(float x, float y, float z) { localRotation = Engine.Normalize(localRotation * Quaternion.Euler(x, y, z)); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = Engine.Normalize(localRotation * Quaternion.AngleAxis(angle, axis)); }
 		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }

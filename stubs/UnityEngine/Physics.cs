@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration }
 
 	[Flags]
 	public enum RigidbodyConstraints { None = 0, FreezePositionY = 4 }
@@ -24,7 +24,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		public Vector3 center;
 		internal readonly HashSet<Collider> touching = new HashSet<Collider>();
-		public Rigidbody attachedRigidbody { get { return rigidbody; } }
 		internal Vector3 worldCenter { get { return transform.position + center; } }
 		internal abstract bool Raycast(Vector3 origin, Vector3 dir, out float distance);
 		internal abstract Vector3 ClosestPoint(Vector3 p);
@@ -97,13 +96,7 @@ namespace UnityEngine
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				default: velocity += force; break;
-			}
+			velocity += (mode == ForceMode.Force ? force / mass : force) * Time.fixedDeltaTime;
 		}
 
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }

@@ -115,12 +115,9 @@ namespace uLink
 				{
 					requesting = false;
 					if (list == null)
-					{
 						Engine.Broadcast("uLink_OnFailedToConnectToMasterServer", NetworkConnectionError.MasterServerConnectionFailed);
-						return;
-					}
-					hosts = list.ToArray();
-					Engine.Broadcast("uLink_OnMasterServerEvent", MasterServerEvent.HostListReceived);
+					else
+						hosts = list.ToArray();
 				});
 			}
 			return hosts;

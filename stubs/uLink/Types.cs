@@ -20,7 +20,7 @@ namespace uLink
 
 	public enum MasterServerEvent
 	{
-		RegistrationSucceeded, RegistrationFailedNoServer, RegistrationFailedGameType, RegistrationFailedGameName, RegistrationFailedGameSessionStartCompleted, HostListReceived
+		RegistrationSucceeded, RegistrationFailedNoServer, RegistrationFailedGameType, RegistrationFailedGameName, RegistrationFailedGameSessionStartCompleted
 	}
 
 	/// <summary>The other end of a connection; averagePing is its measured round trip in milliseconds.</summary>
@@ -51,7 +51,6 @@ namespace uLink
 		internal readonly List<object> values = new List<object>();
 		int next;
 		public bool isWriting { get; internal set; }
-		public bool isReading { get { return !isWriting; } }
 
 		internal BitStream(bool writing, IEnumerable<object> data)
 		{
