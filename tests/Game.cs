@@ -9,16 +9,20 @@ using Xunit;
 
 namespace GO.Tests
 {
-	/// <summary>Fails a test whose game scripts threw, as the engine logs and goes on.</summary>
+	/// <summary>Leaves no network peer open, and fails a test whose game scripts threw, as the engine logs and goes on.</summary>
 	public abstract class GameTest : IDisposable
 	{
-		public void Dispose() { Assert.Empty(Engine.Errors); }
+		public void Dispose()
+		{
+			uLink.Network.Disconnect();
+			Assert.Empty(Engine.Errors);
+		}
 	}
 
 	/// <summary>Starts the game as the player does, and drives it with the run loop's commands.</summary>
 	static class Game
 	{
-		public static void Start(int scene = 0)
+		public static void Start()
 		{
 			Servers.Start();
 			milaFen.SrvRequest.Url = Servers.AccountUrl;
@@ -28,7 +32,7 @@ namespace GO.Tests
 			typeof(AppManager).GetField("masterLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			User.Logout();
 			UIMessage.Del();
-			Application.LoadLevel(scene);
+			Application.LoadLevel(0);
 			Engine.Step(0.1f);
 		}
 
@@ -72,6 +76,17 @@ namespace GO.Tests
 
 		public static void UntilShown(string text, float seconds = 5) { Until(() => Screen.Contains(text), seconds); }
 
+		/// <summary>A logged-in player on the main menu, with the items loaded.</summary>
+		public static void ToLobby(string name)
+		{
+			DataStore.Vehicles = new VehicleMeta[3];
+			Start();
+			User.Login(name);
+			AppManager.LoadLobby();
+			Until(() => DataStore.GetVehicle(VehiclePrefab.TerraHulk) != null);
+			UntilShown("[MULTIPLAYER GAME]");
+		}
+
 		public static void LogIn(string name)
 		{
 			Do("click REGISTER", "type 1 " + name, "type 2 pw", "click REGISTER");
@@ -89,11 +104,7 @@ namespace GO.Tests
 	{
 		public static void Start(int tutorial)
 		{
-			DataStore.Vehicles = new VehicleMeta[3];
-			Game.Start();
-			User.Login("player");
-			AppManager.LoadLobby();
-			Game.Until(() => DataStore.GetVehicle(VehiclePrefab.TerraHulk) != null);
+			Game.ToLobby("player");
 			Game.Do("click PLAY AGAINST AI", "click TUTORIAL " + tutorial);
 			Game.UntilShown("onScreenText: GO");
 		}

@@ -37,10 +37,7 @@ namespace GO.Tests
 		[Fact]
 		public void MainMenuScreensResolutionAndQuit()
 		{
-			Game.Start();
-			User.Login("gina");
-			AppManager.LoadLobby();
-			Game.Do("wait 0.1");
+			Game.ToLobby("gina");
 			Assert.Contains("> Use arrows and mouse wheel to move/zoom camera", Game.Screen);
 
 			Game.Do("click PLAY AGAINST AI");

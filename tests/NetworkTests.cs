@@ -22,27 +22,11 @@ namespace GO.Tests
 			return c;
 		}
 
-		static void ToLobby(string name)
-		{
-			DataStore.Vehicles = new VehicleMeta[3];
-			Game.Start();
-			User.Login(name);
-			AppManager.LoadLobby();
-			Game.Live(() => DataStore.GetVehicle(VehiclePrefab.TerraHulk) != null);
-			Game.LiveShown("[MULTIPLAYER GAME]");
-		}
-
 		[Fact]
 		public void MultiplayerMenuCreatesListsDeletesAndReportsFailures()
 		{
-			try { Menu(); }
-			finally { uLink.Network.Disconnect(); }
-		}
-
-		static void Menu()
-		{
 			Servers.Start();
-			ToLobby("lister");
+			Game.ToLobby("lister");
 			Game.Do("click MULTIPLAYER GAME", "click Create Game", "type 1", "click Create");
 			Assert.Contains("NAME OF THE GAME", Game.Screen);
 			Assert.Equal(uLink.NetworkPeerType.Disconnected, uLink.Network.peerType);
@@ -89,12 +73,6 @@ namespace GO.Tests
 		[Fact]
 		public void TwoGamesPlayANetworkBattle()
 		{
-			try { Play(); }
-			finally { uLink.Network.Disconnect(); }
-		}
-
-		static void Play()
-		{
 			Servers.Start();
 			using (Peer host = new Peer())
 			{
@@ -103,7 +81,7 @@ namespace GO.Tests
 				host.Do("click MULTIPLAYER GAME", "click Create Game", "type 1 netgame", "click Create");
 				host.WaitFor("successfully created");
 
-				ToLobby("joiner");
+				Game.ToLobby("joiner");
 				Game.Do("click MULTIPLAYER GAME");
 				Game.Live(() => Game.Screen.Contains("netgame") && Game.Screen.Split('\n').Count(l => l == "[Join]") == 1);
 				Game.Do("click Join");

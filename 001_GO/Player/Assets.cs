@@ -21,11 +21,7 @@ public static partial class Scenes
 		Engine.AddAsset("HUD/NAP", () => Marker("NAP", "nap"));
 		Engine.AddAsset("HUD/FIP", () => Marker("FIP", "fip"));
 		Engine.AddAsset("HUD/selector mtr", () => new Material { name = "selector mtr" });
-		Engine.AddAsset("Effects/Fire", () => {
-			GameObject fire = Child(null, "Fire", typeof(ParticleEmitter));
-			fire.AddComponent<OnFire>();
-			return fire;
-		});
+		Engine.AddAsset("Effects/Fire", () => Child(null, "Fire", typeof(ParticleEmitter), typeof(OnFire)));
 	}
 
 	/// <summary>A new object under parent with the given components.</summary>
@@ -40,32 +36,30 @@ public static partial class Scenes
 		return go;
 	}
 
-	static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
-
 	static GameObject Vehicle(VehiclePrefab prefab)
 	{
 		GameObject root = Child(null, prefab.ToString(), typeof(uLink.NetworkView), typeof(AudioSource));
-		Vehicle vehicle = Add<Vehicle>(root);
+		Vehicle vehicle = root.AddComponent<Vehicle>();
 		vehicle.prefab = prefab;
 		vehicle.onFire = Resources.Load("Effects/Fire") as GameObject;
 		vehicle.aS = new AudioClip();
 		vehicle.aF = new AudioClip();
-		Rigidbody body = Add<Rigidbody>(root);
+		Rigidbody body = root.AddComponent<Rigidbody>();
 		body.mass = 10;
 		body.drag = 2;
 		body.useGravity = false;
 		body.constraints = RigidbodyConstraints.FreezePositionY;
-		BoxCollider bounds = Add<BoxCollider>(root);
+		BoxCollider bounds = root.AddComponent<BoxCollider>();
 		bounds.size = new Vector3(5, 2.5f, 7);
 		bounds.center = new Vector3(0, 1.5f, 0);
-		NavLine nav = Add<NavLine>(root);
+		NavLine nav = root.AddComponent<NavLine>();
 		nav.LineMaterial = new Material();
 		nav.FrontTex = new Texture2D();
 		nav.EndTex = new Texture2D();
 
 		GameObject platform = Child(root.transform, "Platform", typeof(AnimTextureUV));
-		Add<Platform>(platform).movementType = prefab == VehiclePrefab.LandRaider ? Platform.movement.normal_car : Platform.movement.normal_tank;
-		BoxCollider hull = Add<BoxCollider>(platform);
+		platform.AddComponent<Platform>().movementType = prefab == VehiclePrefab.LandRaider ? Platform.movement.normal_car : Platform.movement.normal_tank;
+		BoxCollider hull = platform.AddComponent<BoxCollider>();
 		hull.size = new Vector3(6, 3, 8);
 		hull.center = new Vector3(0, 1.5f, 0);
 		platform.tag = "platform";
@@ -77,7 +71,7 @@ public static partial class Scenes
 		GameObject selector = Child(root.transform, "selector", typeof(MeshRenderer), typeof(Selector));
 		selector.GetComponent<Selector>().enabled = false;
 		selector.GetComponent<MeshRenderer>().enabled = false;
-		FireRadius radius = Add<FireRadius>(Child(root.transform, "FireRadius"));
+		FireRadius radius = Child(root.transform, "FireRadius").AddComponent<FireRadius>();
 		radius.FireLineMaterial = new Material();
 		radius.NoFireLineMaterial = new Material();
 		radius.FireLineSegments = 60;
@@ -98,7 +92,7 @@ public static partial class Scenes
 	static GameObject MachineGun()
 	{
 		GameObject gun = Gun("MachineGun", typeof(MAmmo));
-		Add<LineRenderer>(gun);
+		gun.AddComponent<LineRenderer>();
 		Child(gun.transform, "fire line", typeof(ParticleEmitter));
 		Child(gun.transform, "sparks", typeof(ParticleEmitter));
 		return gun;
@@ -124,8 +118,8 @@ public static partial class Scenes
 	static GameObject Artillery()
 	{
 		GameObject shell = Explosion("Missile", typeof(AExplosion));
-		Add<Rigidbody>(shell);
-		Add<SphereCollider>(shell).isTrigger = true;
+		shell.AddComponent<Rigidbody>();
+		shell.AddComponent<SphereCollider>().isTrigger = true;
 		Child(shell.transform, "bullet", typeof(MeshRenderer), typeof(ParticleEmitter));
 		Child(shell.transform, "explosion", typeof(ParticleEmitter)).GetComponent<ParticleEmitter>().enabled = false;
 		GameObject gun = Gun("Artillery", typeof(AAmmo));
@@ -137,7 +131,7 @@ public static partial class Scenes
 	static GameObject Marker(string name, string tag)
 	{
 		GameObject marker = Child(null, name, typeof(Nap), typeof(Animation));
-		SphereCollider c = Add<SphereCollider>(marker);
+		SphereCollider c = marker.AddComponent<SphereCollider>();
 		c.radius = 2;
 		c.isTrigger = true;
 		marker.tag = tag;

@@ -9,15 +9,15 @@ public static partial class Scenes
 	{
 		GameObject game = new GameObject("Game");
 		if (network) {
-			Add<uLink.NetworkView>(game);
-			Add<NGConstractor>(game);
+			game.AddComponent<uLink.NetworkView>();
+			game.AddComponent<NGConstractor>();
 		}
-		Add<Coordinator>(game);
-		Add<AudioSource>(game);
+		game.AddComponent<Coordinator>();
+		game.AddComponent<AudioSource>();
 
 		GameObject cam = Child(null, "Main Camera", typeof(Camera), typeof(Animation));
 		cam.tag = "MainCamera";
-		CameraControl control = Add<CameraControl>(cam);
+		CameraControl control = cam.AddComponent<CameraControl>();
 		control.player1_CamPosition = -20;
 		control.player2_CamRotation = 180;
 		control.player2_CamPosition = 20;
@@ -29,7 +29,7 @@ public static partial class Scenes
 
 	static void Ground()
 	{
-		BoxCollider ground = Add<BoxCollider>(Child(null, "Ground"));
+		BoxCollider ground = Child(null, "Ground").AddComponent<BoxCollider>();
 		ground.size = new Vector3(400, 1, 400);
 		ground.center = new Vector3(0, -0.5f, 0);
 		ground.tag = "ground";

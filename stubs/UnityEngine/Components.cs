@@ -123,7 +123,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The screen point whose ray passes through a world point.</summary>
-		public Vector3 WorldToScreenPoint(Vector3 world)
+		internal Vector3 WorldToScreenPoint(Vector3 world)
 		{
 			Vector3 d = world - transform.position;
 			return new Vector3(Screen.width / 2f + Vector3.Dot(d, transform.right), Screen.height / 2f + Vector3.Dot(d, transform.up), Vector3.Dot(d, transform.forward));

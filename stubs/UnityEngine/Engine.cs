@@ -257,7 +257,6 @@ namespace UnityEngine
 				if (c is MonoBehaviour) behaviours.Remove((MonoBehaviour)c);
 			}
 			o.destroyed = true;
-			if (o is GameObject) coroutines.ForEach(co => { if (co.owner.gameObject == o) co.done = true; });
 			if (o is MonoBehaviour) StopCoroutines((MonoBehaviour)o, null);
 		}
 
@@ -328,7 +327,7 @@ namespace UnityEngine
 				bool builtIn = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!builtIn && (!f.IsPublic || f.IsNotSerialized) && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!builtIn && (!f.IsPublic || f.IsNotSerialized)) continue;
 					if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(copy, Remap(f.GetValue(source), map, builtIn));
 				}
@@ -366,7 +365,6 @@ namespace UnityEngine
 				{
 					foreach (GameObject go in objects.ToArray())
 						if (go.transform.parentT == null && !go.keep) DestroyNow(go);
-					doomed.RemoveAll(d => d.Key.destroyed);
 					Application.loadedLevel = index;
 					Application.loadedLevelName = load.Key;
 				}

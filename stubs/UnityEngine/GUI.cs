@@ -63,7 +63,7 @@ namespace UnityEngine
 		internal static bool Button(string text)
 		{
 			drawing.Add("[" + Plain(text) + "]");
-			if (click == null || click != Plain(text)) return false;
+			if (click != Plain(text)) return false;
 			click = null;
 			return true;
 		}

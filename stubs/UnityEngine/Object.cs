@@ -38,9 +38,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method)]
 	public class RPC : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
