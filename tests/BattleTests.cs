@@ -67,12 +67,15 @@ namespace GO.Tests
 			Battle.Click(1, enemyTank);
 			Battle.Click(0, raider);
 			Battle.Click(1, enemyRaider);
-			Game.Until(() => !enemyRaider.alive, 20);
+			Game.Until(() => Battle.Damaged(enemyRaider), 60);
+			float duel = Time.time;
+			Game.Until(() => !enemyRaider.alive, 30);
+			Assert.True(Time.time - duel > 10);
 			Battle.Click(0, raider);
 			Battle.Click(1, enemyTank);
 
-			Game.UntilShown("[RETURN TO MAIN MENU]", 20);
-			Assert.Equal("You WIN with 1 vehicles left", Battle.Message);
+			Game.UntilShown("[RETURN TO MAIN MENU]", 60);
+			Assert.Equal("You WIN with 2 vehicles left", Battle.Message);
 			Assert.Equal("Untagged", enemyRaider.tag);
 			Assert.Equal(0, Battle.Life(enemyRaider).currentHP);
 			Assert.False(enemyRaider.collider.enabled);
@@ -90,7 +93,7 @@ namespace GO.Tests
 			Vehicle hulk = Coordinator.vehicle[0];
 			Vehicle enemy = Coordinator.opponents[0];
 			enemy.gameObject.SendMessage("OnPauseGame");
-			enemy.transform.position = new Vector3(-40, 0, 40);
+			enemy.transform.position = new Vector3(-40, 0, 20);
 			Battle.Click(0, hulk);
 			Battle.Click(1, enemy);
 
@@ -103,7 +106,9 @@ namespace GO.Tests
 		public void AnIdlePlayerLosesAndTheEndMenuRestartsOrLeaves()
 		{
 			Battle.Start(1);
-			Game.UntilShown("You Lost", 120);
+			Game.Do("wait 25");
+			Assert.DoesNotContain(Coordinator.vehicle, Battle.Damaged);
+			Game.UntilShown("You Lost", 180);
 			Assert.All(Coordinator.opponents, o => Assert.True(o.transform.position.z < 40));
 
 			Vehicle before = Coordinator.vehicle[0];
@@ -161,7 +166,7 @@ namespace GO.Tests
 			Object.Destroy(game.GetComponent<Controler_PC>());
 			game.AddComponent<Controler_MB>();
 			Vehicle tank = Coordinator.vehicle[0];
-			Game.Do("tap " + Battle.At(tank.transform.position), "wait 0.1");
+			Game.Do("tap " + tank.name, "wait 0.1");
 			Assert.True(tank.GetComponentsInChildren<Selector>()[0].enabled);
 
 			Game.Do("tap -40 0", "wait 0.1");

@@ -112,6 +112,7 @@ namespace GO.Tests
 		public static string At(Vector3 p) { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}", p.x, p.z); }
 		public static void Click(int button, Vector3 p) { Game.Do("mouse " + button + " " + At(p)); }
 		public static void Click(int button, Component c) { Click(button, c.transform.position); }
+		public static void Click(int button, Vehicle v) { Game.Do("mouse " + button + " " + v.name); }
 
 		public static Nap[] Markers(string tag) { return System.Array.FindAll(UnityEngine.Object.FindObjectsOfType(typeof(Nap)), o => ((Nap)o).tag == tag).Cast<Nap>().ToArray(); }
 		public static LifeBar Life(Vehicle v) { return v.GetComponentsInChildren<LifeBar>()[0]; }

@@ -46,7 +46,7 @@ public static partial class Scenes
 		vehicle.aF = new AudioClip();
 		Rigidbody body = root.AddComponent<Rigidbody>();
 		body.mass = 10;
-		body.drag = 2;
+		body.drag = 7;
 		body.useGravity = false;
 		body.constraints = RigidbodyConstraints.FreezePositionY;
 		BoxCollider bounds = root.AddComponent<BoxCollider>();

@@ -36,15 +36,15 @@ public static partial class Scenes
 		ground.gameObject.layer = 9;
 	}
 
-	/// <summary>Start points in rows across the map: player 1 in the south facing north, player 2 opposite.</summary>
-	static void Location(int perPlayer)
+	/// <summary>Start points in rows across the map, row units from its middle: player 1 in the south facing north, player 2 opposite.</summary>
+	static void Location(int perPlayer, int row)
 	{
 		GameObject location = Child(null, "Location", typeof(Location));
 		for (int p = 1; p <= 2; p++) {
 			Transform player = Child(location.transform, "Player" + p).transform;
 			for (int i = 0; i < perPlayer; i++) {
 				Transform point = Child(player, "start" + i).transform;
-				point.position = new Vector3(-40 + 20 * i, 0, p == 1 ? -60 : 60);
+				point.position = new Vector3(-40 + 20 * i, 0, p == 1 ? -row : row);
 				point.rotation = Quaternion.Euler(0, p == 1 ? 0 : 180, 0);
 			}
 		}
@@ -54,11 +54,11 @@ public static partial class Scenes
 	{
 		Battle(false);
 		GameObject.Find("Game").AddComponent<LGConstractor>().PlayerVehicles = player;
-		Location(player.Length);
+		Location(player.Length, 90);
 		Ground();
 		Transform folder = new GameObject("Opponents").transform;
 		for (int i = 0; i < opponents.Length; i++) {
-			GameObject v = Object.Instantiate(Resources.Load("Vehicles/" + opponents[i]), new Vector3(-30 + 30 * i, 0, 70), Quaternion.Euler(0, 180, 0)) as GameObject;
+			GameObject v = Object.Instantiate(Resources.Load("Vehicles/" + opponents[i]), new Vector3(-30 + 30 * i, 0, 120), Quaternion.Euler(0, 180, 0)) as GameObject;
 			v.transform.parent = folder;
 			v.AddComponent<AI_DumpAttacker>().ammunition = (AmmoPrefab) opponents[i];
 		}
@@ -67,10 +67,10 @@ public static partial class Scenes
 	static void RegisterBattles()
 	{
 		Engine.AddScene("B1", () => Tutorial(new[] { VehiclePrefab.AssaultTank, VehiclePrefab.LandRaider }, new[] { VehiclePrefab.LandRaider, VehiclePrefab.AssaultTank }));
-		Engine.AddScene("B2", () => Tutorial(new[] { VehiclePrefab.TerraHulk, VehiclePrefab.AssaultTank }, new[] { VehiclePrefab.AssaultTank, VehiclePrefab.TerraHulk }));
+		Engine.AddScene("B2", () => Tutorial(new[] { VehiclePrefab.TerraHulk, VehiclePrefab.AssaultTank }, new[] { VehiclePrefab.TerraHulk, VehiclePrefab.AssaultTank }));
 		Engine.AddScene("NetworkGame", () => Battle(true));
 		Engine.AddScene("Area27", () => {
-			Location(5);
+			Location(5, 60);
 			Ground();
 		});
 	}

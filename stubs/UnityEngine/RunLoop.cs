@@ -21,6 +21,15 @@ namespace UnityEngine
 			return cam.WorldToScreenPoint(new Vector3(x, 0, z));
 		}
 
+		/// <summary>The screen point of the world point X,0,Z given from word i on, or of the active object named there.</summary>
+		static Vector2 ScreenPoint(string[] w, int i)
+		{
+			if (w.Length > i + 1) return ScreenPoint(F(w[i]), F(w[i + 1]));
+			GameObject target = GameObject.Find(w[i]);
+			if (target == null) throw new UnityException("no active object " + w[i]);
+			return ScreenPoint(target.transform.position.x, target.transform.position.z);
+		}
+
 		static Touch OneTouch(Vector2 p, TouchPhase phase, Vector2 delta = default(Vector2)) { return new Touch { position = p, phase = phase, deltaPosition = delta }; }
 
 		/// <summary>Runs one command of the run loop; `wait` returns its seconds, everything else 0.</summary>
@@ -39,11 +48,11 @@ namespace UnityEngine
 						GUI.typeText = w.Length > 2 ? rest.Substring(w[1].Length).Trim() : "";
 						break;
 					case "key": GUI.key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]); break;
-					case "mouse": Input.Click(int.Parse(w[1]), ScreenPoint(F(w[2]), F(w[3]))); break;
+					case "mouse": Input.Click(int.Parse(w[1]), ScreenPoint(w, 2)); break;
 					case "axis": Input.Hold(string.Join(" ", w, 1, w.Length - 3), F(w[w.Length - 2]), F(w[w.Length - 1])); break;
 					case "tap":
 					case "press":
-						Vector2 p = ScreenPoint(F(w[1]), F(w[2]));
+						Vector2 p = ScreenPoint(w, 1);
 						Input.AddTouches(new[] { OneTouch(p, TouchPhase.Began) }, 0);
 						if (w[0] == "press") Input.AddTouches(new[] { OneTouch(p, TouchPhase.Stationary) }, 0.5f);
 						Input.AddTouches(new[] { OneTouch(p, TouchPhase.Ended) }, 0);
