@@ -81,7 +81,7 @@ namespace GO.Tests
 			Assert.False(enemyRaider.collider.enabled);
 			ParticleEmitter fire = enemyRaider.transform.Find("Fire(Clone)").GetComponent<ParticleEmitter>();
 			Engine.Step(36);
-			Assert.Equal(1, fire.maxEmission);
+			Assert.Equal(3, fire.maxEmission);
 			Engine.Step(25);
 			Assert.False(fire.emit);
 		}
@@ -140,7 +140,11 @@ namespace GO.Tests
 			onScreenDebug.print("debug line");
 			Game.Do("wait 0.1");
 			Assert.Contains("debug line", Game.Screen);
-			Assert.False(GameObject.Find("UI").GetComponent<Fade>().enabled);
+			Fade fade = GameObject.Find("UI").GetComponent<Fade>();
+			Assert.False(fade.enabled);
+			fade.FadeOut();
+			Game.Do("wait 0.5");
+			Assert.True(fade.enabled && fade.alpha > 0.2f);
 		}
 
 		[Fact]
@@ -156,6 +160,11 @@ namespace GO.Tests
 			Battle.Click(1, first);
 			Assert.All(Battle.Markers("nap"), n => Assert.Equal(0.7f, n.GetComponentsInChildren<NapRing>()[0].renderer.material.color.a, 2));
 			Assert.NotNull(GameObject.Find("vehicle-1-0-NavLine-1"));
+
+			Settings.showNavLines = false;
+			try { Battle.Start(1); }
+			finally { Settings.showNavLines = true; }
+			Assert.Null(GameObject.Find("vehicle-1-0-NavLine-1"));
 		}
 
 		[Fact]

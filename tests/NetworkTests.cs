@@ -58,6 +58,13 @@ namespace GO.Tests
 				Game.Live(() => !Game.Screen.Contains("hang"));
 				Game.Do("click Join");
 				Game.LiveShown("Connection with Server Failed");
+				using (TcpClient retry = Listing("hang2", 27011, 0))
+				{
+					Game.Live(() => Game.Screen.Contains("hang2"));
+					Game.Do("click Join");
+					Game.LiveShown("Connecting...");
+					Game.Do("click Cancel");
+				}
 			}
 			silent.Stop();
 

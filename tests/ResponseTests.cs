@@ -1,4 +1,7 @@
 using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using milaFen;
 using Xunit;
 
@@ -24,6 +27,17 @@ namespace GO.Tests
 			Assert.Equal(ResponseStatus.Success, r.Status);
 			Assert.StartsWith("LandRaider,", r.Text);
 			Assert.Contains(";TerraHulk,", r.Text);
+		}
+
+		[Fact]
+		public void KeepsEveryLineOfAnAnswerWithoutItsPadding()
+		{
+			string encrypted = (string)typeof(SrvResponse).GetMethod("AES_encrypt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "first\nsecond" });
+			StringBuilder md5 = new StringBuilder();
+			foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(encrypted)))
+				md5.Append(b.ToString("x2"));
+
+			Assert.Equal("first\nsecond", new SrvResponse("OK" + md5 + encrypted).Text);
 		}
 
 		[Fact]

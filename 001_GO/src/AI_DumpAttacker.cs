@@ -39,12 +39,13 @@ public class AI_DumpAttacker : MonoBehaviour
 		{
 			// With no visible live vehicle, clears the target, stops and polls again every 3
 			// seconds.
-			while(!findEnemy())
+			while(vehicle.alive && !findEnemy())
 			{
 				turret.UnsetTarget();
 				platform.fullStop();
 				yield return new WaitForSeconds(3);
 			}
+			if(!vehicle.alive) break;
 			turret.SetTarget(enemy);
 			// Re-checks the same enemy up to 5 times, once per 1 or 2 second wait, before choosing
 			// again.

@@ -208,6 +208,7 @@ public class MainMenu : uLink.MonoBehaviour
 						{
 							if (GUILayout.Button("Join")) 
 							{
+								lastError = NetworkConnectionError.NoError;
 								Network.Connect (hostData);
 							}
 						} 
@@ -467,7 +468,7 @@ public class MainMenu : uLink.MonoBehaviour
 	void uLink_OnFailedToConnect(NetworkConnectionError error)
 	{
 		// Stored so OnGUI_ClientConnecting can drop a half-open connection; it stays set until
-		// Cancel clears it.
+		// Cancel or the next Join clears it.
 		lastError = error;
 		switch(error)
 		{

@@ -9,8 +9,8 @@ public class OnFire : MonoBehaviour {
 		// Emission is cut to a low trickle after 35 seconds, then stopped 25 seconds later, so the
 		// fire dies down in two stages.
 		yield return new WaitForSeconds(35f);
-		em.maxEmission=1;
-		em.minEmission=3;
+		em.maxEmission=3;
+		em.minEmission=1;
 		yield return new WaitForSeconds(25f);
 		em.emit=false;
 	}

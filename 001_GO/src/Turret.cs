@@ -52,7 +52,7 @@ public class Turret : MonoBehaviour {
 					myTransform.eulerAngles =new Vector3(0,targetAngle,0);
 					if (reloaded) {
 						// Against targetMTR the range limits get 3 units of slack and line of
-						// sight is ignored.
+						// sight is needed; a ground point is fired on unseen.
 						if (distance < fireRadius || vehicle.targetMTR && distance-3<fireRadius) {
 							if (fireLinecast() || !vehicle.targetMTR) {
 								if (distance > noFireRadius  || vehicle.targetMTR && distance+3>noFireRadius || noFireRadius<11) {

@@ -86,9 +86,9 @@ public class Vehicle : uLink.MonoBehaviour  {
 
     public void Selected (bool selected)
     {
-        // Selecting an already selected unit clears all its waypoints instead of toggling
+        // Selecting an already selected own unit clears all its waypoints instead of toggling
         // selection.
-        if (selector.enabled && selected) 
+        if (selector.enabled && selected && IsMine) 
         {
             NapDestroy(0);
             return;

@@ -39,7 +39,7 @@ public class onScreenFPS : MonoBehaviour {
 			frames = 0;
 			
 			// current ping
-			if (connected) {
+			if (connected && uLink.Network.connections.Length > 0) {
 				// Ping reads only the first connection.
 				int avg = uLink.Network.connections[0].averagePing;
 				if (avg < 50) {

@@ -142,7 +142,7 @@ namespace milaFen
                         {
                             using (StreamReader Reader = new StreamReader(CStream))
                             {
-                                plaintext = Reader.ReadLine();
+                                plaintext = Reader.ReadToEnd().TrimEnd('\0');
                             }
                         }
                     }

@@ -381,6 +381,8 @@ namespace UnityEngine
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.BeginFrame();
+			// A script destroyed in its Awake goes before it would start.
+			FlushDestroys();
 			StartPending();
 			if (FrameStarted != null) FrameStarted();
 			fixedAccumulator += Time.deltaTime;

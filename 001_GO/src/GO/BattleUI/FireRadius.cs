@@ -81,6 +81,8 @@ namespace GO.BattleUI
 
 		private void OnDestroy() {
 			vehicle.OnSelected -= new Vehicle.SelectedHandler(selected);
+			// The circles live under Folders.Vectors, so they go with their vehicle here.
+			if (FireLineTransform) Destroy(FireLineTransform.gameObject);
 		}
 	}
 }

@@ -46,12 +46,12 @@ namespace GO.BattleUI
 		}
 		
 		private void Awake() {
+			vehicle = GetComponent<Vehicle>();
 			if (!Settings.showNavLines) {
 				Destroy(this);
 				return;
 			}
 
-			vehicle = GetComponent<Vehicle>();
 			myTransform = transform;
 		}
 
