@@ -176,7 +176,6 @@ public class MainMenu : uLink.MonoBehaviour
 	
 		// The list is fetched again on every OnGUI pass; with an interval of 1 the master server
 		// is asked at most once a second and in between the cached list is returned.
-		hosts = null;
 		hosts = MasterServer.PollAndRequestHostList("GO2", requestHostListInterval);
 		
 		if (hosts != null && hosts.Length > 0) 

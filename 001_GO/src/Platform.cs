@@ -2,7 +2,6 @@ using GO;
 using GO.Battle;
 using System.Collections;
 using UnityEngine;
-using System.Collections.Generic;
 /// <summary>
 /// Hull movement: steers toward destination and pushes forward, reports arrival or a stuck state to
 /// the parent Vehicle, and forwards bullet damage to it.
@@ -68,7 +67,6 @@ public class Platform:MonoBehaviour,IDamageable{
 			StartCoroutine(collisionDetection());
 		}
 	}
-	private static Dictionary<string,int> bo;
 	void FixedUpdate(){
 		if(move){
 			if(Vector2.Distance(destination2D,new Vector2(myTransform.position.x,myTransform.position.z))<2){

@@ -469,7 +469,7 @@ public class Vehicle : uLink.MonoBehaviour  {
             _myTransform.position = syncPosition +  syncVelocity * lag;
             _myTransform.rotation = Quaternion.AngleAxis (resizeAngle(stream.Read<UInt16>()), Vector3.up);
             _turretTransform.rotation = Quaternion.Euler (0, resizeAngle(stream.Read<UInt16>()), 0);
-            _syncHp = (int)stream.Read<UInt16>();
+            _syncHp = stream.Read<UInt16>();
             // Once a remote copy is dead, further HP updates are ignored.
             if (alive && _syncHp != lifebar.currentHP) {
                 if (lifebar.setHP (_syncHp)) {
@@ -483,8 +483,8 @@ public class Vehicle : uLink.MonoBehaviour  {
     void uLink_OnNetworkInstantiate (uLink.NetworkMessageInfo info)
     {
         // Initial data is read in order: team then slot number, each as a signed byte.
-        int team = ((SByte)info.networkView.initialData.ReadSByte());
-        int number = ((SByte)info.networkView.initialData.ReadSByte());
+        int team = info.networkView.initialData.ReadSByte();
+        int number = info.networkView.initialData.ReadSByte();
         name = "vehicle-"+ team +"-"+number;
         if (IsMine) {
             tag = "vehicle";

@@ -11,7 +11,7 @@ public class onScreenDebug : MonoBehaviour {
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
 
-			GUILayout.BeginHorizontal((GUIStyle) "box", GUILayout.Width(200), GUILayout.Height(250));
+			GUILayout.BeginHorizontal("box", GUILayout.Width(200), GUILayout.Height(250));
 			GUILayout.FlexibleSpace();
 			GUILayout.Label(message);
 			GUILayout.FlexibleSpace();

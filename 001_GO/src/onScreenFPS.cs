@@ -54,11 +54,11 @@ public class onScreenFPS : MonoBehaviour {
 	private void OnPauseGame() {
 		enabled = false;
 		// Checks the connection again, since it may have dropped while paused.
-		connected = (!Constractor.LocalGame && uLink.Network.status == uLink.NetworkStatus.Connected ? true : false);
+		connected = !Constractor.LocalGame && uLink.Network.status == uLink.NetworkStatus.Connected;
 	}
 	
 	private void OnResumeGame() {
 		enabled = true;
-		connected = (!Constractor.LocalGame && uLink.Network.status == uLink.NetworkStatus.Connected ? true : false);
+		connected = !Constractor.LocalGame && uLink.Network.status == uLink.NetworkStatus.Connected;
 	}
 }

@@ -53,7 +53,7 @@ namespace GO.Battle
 			// Aim distance is measured on the ground plane only. Force grows with it: at 100
 			// units, up 400 and forward 2000.
 			float deistance = Vector2.Distance(new Vector2(trPos.x, trPos.z), new Vector2( myTr.position.x, myTr.position.z));
-			missile.rigidbody.AddRelativeForce(0, 300 + deistance*1, deistance*20);
+			missile.rigidbody.AddRelativeForce(0, 300 + deistance, deistance*20);
 		}
 		
 		

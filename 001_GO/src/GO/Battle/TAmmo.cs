@@ -42,8 +42,7 @@ namespace GO.Battle
 			fireFx.Emit(1);
 			if(fireFxLight) StartCoroutine(fireLight());
 			
-			Vector2 v1 = new Vector2(trPos.x, trPos.z);
-			float distance = Vector2.Distance(v1, new Vector2(transform.position.x, transform.position.z));
+			float distance = Vector2.Distance(new Vector2(trPos.x, trPos.z), new Vector2(transform.position.x, transform.position.z));
 			
 			// Anything between the muzzle and the aim point takes the shell; otherwise it bursts
 			// at the aim point.

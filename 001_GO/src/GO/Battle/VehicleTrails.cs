@@ -5,11 +5,9 @@ namespace GO.Battle
     public class VehicleTrails : OptimizedTrailRenderer 
     {
         /// <summary>
-        /// Appears when the trails option is off or the component starts disabled; it removes the
-        /// whole GameObject, not just this component.
+        /// When the trails option is off or the component starts disabled, removes the whole
+        /// GameObject, not just this component.
         /// </summary>
-        public VehicleTrails () {}
-
         void Awake ()
         {
             if (!Settings.vehicleTrails || !enabled) {

@@ -50,7 +50,7 @@ namespace GO.BattleUI
 			FireLineTransform = FireLine.vectorObject.transform;
 			FireLine.MakeCircle(Vector3.zero, Vector3.up, vehicle.ammo.Param.FireRadius - 1);
 			FireLine.Draw3D();
-			FireLineTransform.transform.parent = Folders.Vectors;
+			FireLineTransform.parent = Folders.Vectors;
 		
 			if (NoFireRad) {
 				noFireLine = new VectorLine("NoFireRadius", new Vector3[(NoFireLineSegments % 2 == 0 ? NoFireLineSegments : NoFireLineSegments + 1)], NoFireLineMaterial, Width);
