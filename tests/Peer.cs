@@ -43,7 +43,9 @@ namespace GO.Tests
 
 		public void LogIn(string name)
 		{
-			Do("click REGISTER", "type 1 " + name, "type 2 pw", "click REGISTER", "wait 0.5", "click BACK", "type 1 " + name, "type 2 pw", "click LOGIN");
+			Do("click REGISTER", "type 1 " + name, "type 2 pw", "click REGISTER");
+			WaitFor("registered");
+			Do("click BACK", "type 1 " + name, "type 2 pw", "click LOGIN");
 			WaitFor("[PLAY AGAINST AI]");
 		}
 
