@@ -12,7 +12,7 @@ public class Coordinator : MonoBehaviour {
 		// Short delay before unpausing, so objects have time to finish their own startup.
 		yield return new WaitForSeconds(0.7f);
 		pauseGame(false);
-		StartCoroutine("gameCheker");
+		StartCoroutine("gameChecker");
 	}
 
 	#region ## Game Pause ##
@@ -36,8 +36,8 @@ public class Coordinator : MonoBehaviour {
 		pause = stop;
 
 		// get all game objects
-		UnityEngine.Object[] oo = FindObjectsOfType(typeof(GameObject));
-		foreach (GameObject o in oo) {
+		UnityEngine.Object[] objects = FindObjectsOfType(typeof(GameObject));
+		foreach (GameObject o in objects) {
 			if (stop) {
 				o.SendMessage("OnPauseGame", SendMessageOptions.DontRequireReceiver);
 			} else {
@@ -139,7 +139,7 @@ public class Coordinator : MonoBehaviour {
 	/// <summary>
 	/// Polls every 1.5 s until the player has no live vehicle or no opponent is alive.
 	/// </summary>
-	IEnumerator gameCheker() {
+	IEnumerator gameChecker() {
 		int alive = 1;
 		bool opp = true;
 
@@ -175,7 +175,7 @@ public class Coordinator : MonoBehaviour {
 		battleIsOver = true;
 
 		// Stops the poll when the battle ends for another reason, such as a disconnect.
-		StopCoroutine("gameCheker");
+		StopCoroutine("gameChecker");
 		pauseGame(true);
 
 		if (selectedVehicle != null) {

@@ -30,14 +30,14 @@ internal class LGConstractor : Constractor {
 	/// Gives scene-placed opponents "vehicle-2-i" names so name2VID can index them.
 	/// </summary>
 	void defineOpponents() {
-		Vehicle[] gos = GameObject.Find("Opponents").GetComponentsInChildren<Vehicle>();
-		if (gos == null) {
+		Vehicle[] vehicles = GameObject.Find("Opponents").GetComponentsInChildren<Vehicle>();
+		if (vehicles == null) {
 			return;
 		}
 		
-		Coordinator.opponents = new Vehicle[gos.Length];
+		Coordinator.opponents = new Vehicle[vehicles.Length];
 		int i = 0;
-		foreach (Vehicle v in gos) {
+		foreach (Vehicle v in vehicles) {
 			v.name = "vehicle-2-" + i;
 			v.tag = "opponent";
 			Coordinator.opponents[i]= v;

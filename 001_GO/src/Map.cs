@@ -17,14 +17,14 @@ public class Map {
 	/// <summary>
 	/// Duplicate keys throw, so calling SetMaps a second time throws on the first entry.
 	/// </summary>
-	static void Add (string key, string n, byte p, bool t = false) {
+	static void Add (string key, string name, byte players, bool tutorial = false) {
 		if (maps.ContainsKey(key))
 			throw new UnityException ("map with same key already exist");
 		maps[key] = new Map() {
 			Key = key,
-			Name = n,
-			Players = p,
-			Tutorial = t
+			Name = name,
+			Players = players,
+			Tutorial = tutorial
 		};
 	}
 	

@@ -70,7 +70,7 @@ public class Platform:MonoBehaviour,IDamageable{
 	void FixedUpdate(){
 		if(move){
 			if(Vector2.Distance(destination2D,new Vector2(myTransform.position.x,myTransform.position.z))<2){
-				vehicle.platfromArrived();
+				vehicle.platformArrived();
 			}else{
 				rotAngleY = Quaternion.LookRotation (destination - myTransform.position).eulerAngles.y;
 				// Scales heading error to 0..1, near 1 when aligned. Example: target yaw 90, hull
@@ -123,7 +123,7 @@ public class Platform:MonoBehaviour,IDamageable{
 					if(chkDestination == destination2D){
 						if(move){
 							if(Vector2.Distance(destination2D,new Vector2(myTransform.position.x,myTransform.position.z))<5){
-								vehicle.platfromArrived();
+								vehicle.platformArrived();
 							}
 						}
 					}
@@ -140,7 +140,7 @@ public class Platform:MonoBehaviour,IDamageable{
 				yield return new WaitForSeconds((100+speed*0.1f)/speed);
 				if(Physics.Raycast(myTransform.position,myTransform.TransformDirection(0.25f,0.05f,1),12,1<<10) && Physics.Raycast(myTransform.position,myTransform.TransformDirection(-0.25f,0.05f,1),12,1<<10)){
 					if(move){
-						vehicle.platfromArrived();//stuck
+						vehicle.platformArrived();//stuck
 					}
 				}
 			}

@@ -7,14 +7,14 @@ public class Turret : MonoBehaviour {
 	int viewDistance;
 	bool canFire;
 	Transform target;
-	bool repidFire;
+	bool rapidFire;
 	public bool reloaded=true;
 	Transform myTransform;
 	Vehicle vehicle;
 	float distance;
 	Vector3 trPos;
 	Vector3 myPos;
-	bool onRepidFire;
+	bool onRapidFire;
 	void Awake(){
 		myTransform=transform;
 		vehicle=myTransform.parent.GetComponent<Vehicle>();
@@ -93,16 +93,16 @@ public class Turret : MonoBehaviour {
 		fire();
 	}
 	IEnumerator keepFire(){
-		onRepidFire=true;
+		onRapidFire=true;
 		// Fires RapidFire-1 extra shots, the first having come from fire(); delay is in hundredths
 		// of a second.
 		for (int shoot=vehicle.ammo.Param.RapidFire; shoot>1; shoot--) {
-			if(onRepidFire){
+			if(onRapidFire){
 				yield return new WaitForSeconds(vehicle.ammo.Param.RapidFireDelay*0.01f);
 				vehicle.ammo.Fire(trPos);
 			}
 		}
-		onRepidFire=false;
+		onRapidFire=false;
 	}
 	bool fireLinecast(){
 		if(vehicle.Param.ArcFire)return true;

@@ -119,11 +119,11 @@ public class Vehicle : uLink.MonoBehaviour  {
         if (OnNapCreate != null)
             OnNapCreate (ExtendedMonoBehavior.V2 (coordinates));
 
-        GameObject NAP = Instantiate(nap_obj, coordinates, Quaternion.identity) as GameObject;
-        Nap na = NAP.GetComponent("Nap") as Nap;
-        na.vehicle = this;
+        GameObject napObject = Instantiate(nap_obj, coordinates, Quaternion.identity) as GameObject;
+        Nap nap = napObject.GetComponent("Nap") as Nap;
+        nap.vehicle = this;
         // ArrayList.Add returns the new element's position, which becomes the waypoint's index.
-        na.index = naps.Add (na);
+        nap.index = naps.Add (nap);
 
         if (!Constractor.LocalGame) {
             // Coordinates are sent as centimetres in Int16, so positions beyond about ±327.67
@@ -316,7 +316,7 @@ public class Vehicle : uLink.MonoBehaviour  {
             platform.fullStop();
     }
 
-    public void platfromArrived ()
+    public void platformArrived ()
     {
         // In a local game, arrival of a non-owned unit just stops it without consuming waypoints.
         if (!IsMine && Constractor.LocalGame) {

@@ -3,7 +3,7 @@ using UnityEngine;
 public class onScreenFPS : MonoBehaviour {
 	private const float updateInterval = 0.3f;
 	
-	private int c;
+	private int lowFpsCount;
 	private float accum;
 	private int frames;
 	private float timeleft;
@@ -28,10 +28,10 @@ public class onScreenFPS : MonoBehaviour {
 			
 			// current fps
 			if (fps < 35) {
-				guiText.text = "<color=red>" + fps.ToString("0") + " FPS (" + c + ")</color>";
-				c++;
+				guiText.text = "<color=red>" + fps.ToString("0") + " FPS (" + lowFpsCount + ")</color>";
+				lowFpsCount++;
 			} else {
-				guiText.text = fps.ToString("0") + " FPS (" + c + ")";
+				guiText.text = fps.ToString("0") + " FPS (" + lowFpsCount + ")";
 			}
 			
 			timeleft = updateInterval;

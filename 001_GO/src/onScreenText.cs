@@ -9,10 +9,10 @@ public class onScreenText : MonoBehaviour {
 		if(!Constractor.LocalGame) guiText.text = "WAITING FOR PLAYER";
 	}
 	
-	bool gameOVer = false;
+	bool gameOver = false;
 	void OnGUI () {
 	
-		if(gameOVer)
+		if(gameOver)
 		{
 			GUILayout.BeginArea(new Rect(0, 0, Screen.width, Screen.height));
 			GUILayout.BeginHorizontal();
@@ -53,7 +53,7 @@ public class onScreenText : MonoBehaviour {
 	{
 		guiText.text = txt;
 		guiText.enabled = true;
-		gameOVer = true;
+		gameOver = true;
 		this.enabled = true;
 	}//text
 	

@@ -111,8 +111,8 @@ namespace milaFen
             {
                 using (CryptoStream CStream = new CryptoStream(Memory, transform, CryptoStreamMode.Write))
                 {
-                    byte[] xXml = Encoding.UTF8.GetBytes(input);
-                    CStream.Write(xXml, 0, xXml.Length);
+                    byte[] inputBytes = Encoding.UTF8.GetBytes(input);
+                    CStream.Write(inputBytes, 0, inputBytes.Length);
                 }
                 encrypted = Memory.ToArray();
             }

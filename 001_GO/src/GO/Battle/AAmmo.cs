@@ -52,8 +52,8 @@ namespace GO.Battle
 			missile.GetComponent<AExplosion>().Bullet = NewBullet();
 			// Aim distance is measured on the ground plane only. Force grows with it: at 100
 			// units, up 400 and forward 2000.
-			float deistance = Vector2.Distance(new Vector2(trPos.x, trPos.z), new Vector2( myTr.position.x, myTr.position.z));
-			missile.rigidbody.AddRelativeForce(0, 300 + deistance, deistance*20);
+			float distance = Vector2.Distance(new Vector2(trPos.x, trPos.z), new Vector2( myTr.position.x, myTr.position.z));
+			missile.rigidbody.AddRelativeForce(0, 300 + distance, distance*20);
 		}
 		
 		

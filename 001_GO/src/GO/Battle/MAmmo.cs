@@ -15,7 +15,7 @@ namespace GO.Battle
 		private ParticleEmitter fireLine;
 		private ParticleEmitter sparks;
 		
-		private int repidFireDelay;
+		private int rapidFireDelay;
 		
 		
 		new void Awake()
@@ -30,7 +30,7 @@ namespace GO.Battle
 			
 			// Two below the configured delay, or 10 if none is set. It scales the flash and tracer
 			// timings below.
-			repidFireDelay = Param.RapidFireDelay > 0 ? Param.RapidFireDelay - 2 : 10;
+			rapidFireDelay = Param.RapidFireDelay > 0 ? Param.RapidFireDelay - 2 : 10;
 			
 			if(Settings.dynamicLights)
 				fireFxLight = t.GetComponent<Light>();
@@ -101,7 +101,7 @@ namespace GO.Battle
 		{
 			fireFxLight.enabled = true;
 			// With delay 10: the flash lasts 0.1 s.
-			yield return new WaitForSeconds(repidFireDelay * 0.01f);
+			yield return new WaitForSeconds(rapidFireDelay * 0.01f);
 			fireFxLight.enabled = false;
 		}
 		
@@ -112,10 +112,10 @@ namespace GO.Battle
 			// Runs from 5 units ahead of the muzzle to 3 units short of the hit.
 			line.SetPosition(1, transform.position + (transform.forward * (d - 3)) );
 			// With delay 10: wait 0.05 s, then show the tracer for 0.02 s.
-			yield return new WaitForSeconds(repidFireDelay * 0.005f);
+			yield return new WaitForSeconds(rapidFireDelay * 0.005f);
 			sparks.Emit(1);
 			line.enabled = true;
-			yield return new WaitForSeconds(repidFireDelay * 0.002f);
+			yield return new WaitForSeconds(rapidFireDelay * 0.002f);
 			line.enabled = false;
 		}
 	}
