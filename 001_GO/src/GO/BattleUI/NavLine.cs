@@ -118,7 +118,7 @@ namespace GO.BattleUI
 				return;
 			}
 
-			Vector2 v = endIndex == startIndex ? myTransform.position.V2() : points[endIndex == 0 ? 9 : endIndex - 1];
+			Vector2 v = endIndex == startIndex ? myTransform.position.V2() : points[endIndex == 0 ? MaxPoints - 1 : endIndex - 1];
 			// Waypoints within 13 units of the previous point are stored but get no segment.
 			if (Vector2.Distance(v, position) > 13) {
 				navLine[endIndex].points3[0] = Vector2.MoveTowards(v, position, 3.5f).V3(0.7f);
@@ -129,8 +129,7 @@ namespace GO.BattleUI
 			}
 
 			points[endIndex] = position;
-			// 9 is the last slot (MaxPoints - 1).
-			endIndex = (endIndex == 9 ? 0 : endIndex + 1);
+			endIndex = (endIndex == MaxPoints - 1 ? 0 : endIndex + 1);
 		}
 
 		private void napDelete(int index) {
@@ -145,11 +144,11 @@ namespace GO.BattleUI
 				navLine[startIndex].Draw3D();
 
 				points[startIndex] = Vector2.zero;
-				startIndex = (startIndex == 9 ? 0 : startIndex + 1);
+				startIndex = (startIndex == MaxPoints - 1 ? 0 : startIndex + 1);
 			} else {
 				int diff = totalPoints;
 				for (int i = diff; i > index; i--) {
-					endIndex = (endIndex == 0 ? 9 : endIndex - 1);
+					endIndex = (endIndex == 0 ? MaxPoints - 1 : endIndex - 1);
 					points[endIndex] = Vector3.zero;
 					navLine[endIndex].ZeroPoints();
 					navLine[endIndex].Draw3D();
@@ -164,7 +163,7 @@ namespace GO.BattleUI
 			
 			// Recolours the segments after the hovered index, walking back from the newest.
 			for (int tIndex = diff; tIndex > index; tIndex--) {
-				i = (i == 0 ? 9 : i - 1);
+				i = (i == 0 ? MaxPoints - 1 : i - 1);
 				navLine[i].SetColor(targetColor);
 			}
 		}
